@@ -309,6 +309,7 @@ namespace OpenGLCanvas3DProps.Tests
         public void ColorScaleTextureIsPushedToTheRenderer()
         {
             CountedRef<ManagedTexture> texture = Texture(258);
+            _overlay.Nodes.Add(new NodeComponent());
             _overlay.ColorScaleTexture = texture;
             Assert.Equal(new[] { new object[] { texture.Value.Identifier, 258 } }, _canvas.RenderService.Calls.Select(call => call.Args));
 
