@@ -63,10 +63,12 @@ namespace OpenGLCanvas3DProps.Components
         public void SetImageTexture(CountedRef<ManagedTexture> texture, int indexGroupId)
         {
             if (indexGroupId < 0 || indexGroupId >= _imageTextures.Length) throw new ArgumentException("There is no texture associated with the specified index group id! Call SetIndexGroups() first!", "indexGroupId");
+            // Stores its own Copy, taken before the slot's previous reference is released, so this
+            // slot's reference is released independently of the caller's, even when it is the
+            // slot's own. Passing null just clears the slot.
+            CountedRef<ManagedTexture> copy = texture?.Copy();
             RemoveImageTextureIfAny(indexGroupId);
-            // Stores its own Copy, so this slot's reference is released independently of the
-            // caller's. Passing null just clears the slot.
-            if (texture != null) _imageTextures[indexGroupId] = texture.Copy();
+            _imageTextures[indexGroupId] = copy;
         }
 
         /// <summary>

@@ -60,10 +60,11 @@ namespace OpenGLCanvas3DProps.Components
             get { return _imageTexture; }
             set
             {
-                // The previous texture is released before a copy of the new one is stored, and
-                // assigning null just clears it.
+                // The new texture is copied before the previous one is released, so assigning the
+                // current texture keeps it alive, and assigning null just clears it.
+                CountedRef<ManagedTexture> copy = value?.Copy();
                 RemoveImageTexturesIfAny();
-                if (value != null) _imageTexture = value.Copy();
+                _imageTexture = copy;
             }
         }
 

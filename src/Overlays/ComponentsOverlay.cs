@@ -109,11 +109,11 @@ namespace OpenGLCanvas3DProps.Overlays
       get { return _colorScaleTexture; }
       set
       {
-        // The previous texture is always released first, so assigning null clears it; a non-null
-        // value is copied so this overlay holds its own counted reference.
+        // A non-null value is copied before the previous texture is released, so this overlay
+        // holds its own counted reference even when the current one is assigned; null clears it.
+        CountedRef<ManagedTexture> copy = value?.Copy();
         RemoveColorScaleTextureIfAny();
-        if (value != null)
-          _colorScaleTexture = value.Copy();
+        _colorScaleTexture = copy;
 
         // The colour scale is pushed on the render context thread because GL state can only change
         // there; id and width fall back to 0 with no texture.
