@@ -83,12 +83,12 @@ namespace OpenGLCanvas3DProps.HUDs
             get { return _colorScaleTexture; }
             set
             {
-                RemoveColorScaleTextureIfAny();
-
                 // Never share the owner itself.
                 // Otherwise the owner can be disposed accidently.
-                if (value != null)
-                    _colorScaleTexture = value.Copy();
+                // The copy is taken before the previous texture is released, which may be the same one.
+                CountedRef<ManagedTexture> copy = value?.Copy();
+                RemoveColorScaleTextureIfAny();
+                _colorScaleTexture = copy;
 
                 AutoRefreshWindow();
             }
@@ -318,9 +318,10 @@ namespace OpenGLCanvas3DProps.HUDs
             float bottomPosY = Position.Y + halfScaleSize.Height + _backgroundSize.Height * 0.5f - 2.0f;
 
             bool bottomPosition = true;
-            // Labels step through colour indices; rounding snaps each label to a colour boundary.
+            // Labels step through colour indices; rounding snaps each label to a colour boundary,
+            // and the half-colour allowance keeps the last label when the float steps overshoot.
             // Positions alternate below and above the bar so neighbouring labels do not overlap.
-            for (float i = 0; i <= NumColors; i += _labelStep)
+            for (float i = 0; i <= NumColors + 0.5f; i += _labelStep)
             {
                 float distance = (float)Math.Round(i) * oneLabelLength;
                 float ratio = distance / scaleSize.Width;
@@ -492,15 +493,15 @@ namespace OpenGLCanvas3DProps.HUDs
                     {
                         MinValue += multiplier * adjustedMinMaxRange;
                         MinValue = Math.Min(MinValue, MaxValue);
-                        // Truncates toward zero to three decimals, matching the F3 labels; max
-                        // rounds away from zero below. Clamping keeps min not above max.
-                        MinValue = (float)Math.Floor(Math.Abs(MinValue) * 1000) * 0.001f * Math.Sign(MinValue);
+                        // Rounds down to three decimals, matching the F3 labels; max rounds up
+                        // below. Clamping keeps min not above max.
+                        MinValue = (float)Math.Floor(MinValue * 1000) * 0.001f;
                     }
                     else
                     {
                         MaxValue += multiplier * adjustedMinMaxRange;
                         MaxValue = Math.Max(MinValue, MaxValue);
-                        MaxValue = (float)Math.Ceiling(Math.Abs(MaxValue) * 1000) * 0.001f * Math.Sign(MaxValue);
+                        MaxValue = (float)Math.Ceiling(MaxValue * 1000) * 0.001f;
                     }
 
                     _lastPoint = e.Location;
