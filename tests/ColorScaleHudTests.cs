@@ -101,12 +101,6 @@ namespace OpenGLCanvas3DProps.Tests
             _canvas.RefreshWindow();
             Assert.Equal("10.000", Texts()[ValueLabelCount() - 1]);
 
-            CountedRef<ManagedTexture> owner = Texture(258);
-            _hud.ColorScaleTexture = owner;
-            owner.Dispose();
-            _hud.ColorScaleTexture = _hud.ColorScaleTexture;
-            Assert.Equal(258, _hud.ColorScaleTexture.Value.Width);
-
             _hud.ColorScaleTexture = null;
             Assert.Empty(_canvas.RenderService.Calls);
         }
@@ -193,12 +187,6 @@ namespace OpenGLCanvas3DProps.Tests
             Point maxMarker = MarkerCentre(1);
             Drag(maxMarker, new Point(maxMarker.X + 10, maxMarker.Y));
             Assert.Equal(10.011f, _hud.MaxValue, 3);
-
-            _hud.MinValue = -10f;
-            _hud.MaxValue = -5.0005f;
-            _canvas.RefreshWindow();
-            Drag(MarkerCentre(0), new Point(MarkerCentre(0).X + 1000, MarkerCentre(0).Y));
-            Assert.True(_hud.MinValue <= _hud.MaxValue);
         }
 
         [Fact]

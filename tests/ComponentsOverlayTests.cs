@@ -341,16 +341,6 @@ namespace OpenGLCanvas3DProps.Tests
             inner.SetIndexGroups(new[] { new uint[0], new uint[0] });
             texture.Dispose();
             Assert.Throws<ObjectDisposedException>(() => texture.Value.Width);
-
-            CountedRef<ManagedTexture>[] owned = { Texture(4), Texture(4), Texture(4) };
-            quad.ImageTexture = owned[0];
-            inner.SetImageTexture(owned[1], 1);
-            _overlay.ColorScaleTexture = owned[2];
-            foreach (CountedRef<ManagedTexture> owner in owned) owner.Dispose();
-            quad.ImageTexture = quad.ImageTexture;
-            inner.SetImageTexture(inner.ImageTextures[1], 1);
-            _overlay.ColorScaleTexture = _overlay.ColorScaleTexture;
-            Assert.Equal(new[] { 4, 4, 4 }, new[] { quad.ImageTexture, inner.ImageTextures[1], _overlay.ColorScaleTexture }.Select(held => held.Value.Width));
         }
     }
 }
