@@ -205,12 +205,12 @@ namespace OpenGLCanvas3DProps.Overlays
         node.Render(RenderService);
       }
 
-      var allNodes = MainNodes;
+      var mainNodes = MainNodes;
       // Reference lines pair nodes by index in MainNodes order, so any change to component lists
       // or visibility after SetAsReference shifts the pairing; the loop stops at the shorter list.
-      for (var i = 0; i < Math.Min(allNodes.Count, _reference.Count); i++)
+      for (var i = 0; i < Math.Min(mainNodes.Count, _reference.Count); i++)
       {
-        var nodeComponent = allNodes[i];
+        var nodeComponent = mainNodes[i];
         if (nodeComponent.Visible) RenderService.RenderLine(_reference[i], nodeComponent.Position, LineColor, LineWidth, false);
       }
     }
@@ -225,13 +225,13 @@ namespace OpenGLCanvas3DProps.Overlays
         visibles.Min(n => n.Position.X - n.Size),
         visibles.Min(n => n.Position.Y - n.Size),
         visibles.Min(n => n.Position.Z - n.Size));
-      // Despite its name this holds the extent, not the far corner: max minus min per axis. With X
-      // spanning -1..4 after size padding, minPoint.X is -1 and this X is 5.
-      var maxPoint = new PointF3D(
+      // The extent, not the far corner: max minus min per axis. With X spanning -1..4 after size
+      // padding, minPoint.X is -1 and this X is 5.
+      var size = new PointF3D(
         visibles.Max(n => n.Position.X + n.Size) - minPoint.X,
         visibles.Max(n => n.Position.Y + n.Size) - minPoint.Y,
         visibles.Max(n => n.Position.Z + n.Size) - minPoint.Z);
-      return new RectangleF3D(minPoint, maxPoint);
+      return new RectangleF3D(minPoint, size);
     }
 
     protected override void Destroy()
