@@ -177,7 +177,7 @@ namespace OpenGLCanvas3DProps.Components
         {
             // Transforms are done about a center: the snapshot center if an origin is set,
             // otherwise the current bounding-box center.
-            PointF3D flipCenter = _originPositions != null ? _transformationCenter : Center;
+            PointF3D center = _originPositions != null ? _transformationCenter : Center;
             for (int i = 0; i < Nodes.Count; i++)
             {
                 NodeComponent node = Nodes[i];
@@ -187,9 +187,9 @@ namespace OpenGLCanvas3DProps.Components
                     // position is used.
                     PointF3D position = _originPositions != null && i < _originPositions.Length ? _originPositions[i] : node.Position;
 
-                    position = position - flipCenter;
+                    position = position - center;
                     position = transformMatrix.Transform(position);
-                    node.Position = position + flipCenter;
+                    node.Position = position + center;
                 }
             }
         }
