@@ -294,10 +294,10 @@ namespace OpenGLCanvas3DProps.HUDs
 
             // Vertex values match the widened range set below, so the left edge maps to the first
             // colour and the right edge to the last.
-            float driftMin = MinValue - MinMaxOffset;
-            float driftMax = MaxValue + MinMaxOffset;
+            float widenedMin = MinValue - MinMaxOffset;
+            float widenedMax = MaxValue + MinMaxOffset;
 
-            float[] values = new float[] { driftMin, driftMin, driftMax, driftMax };
+            float[] values = new float[] { widenedMin, widenedMin, widenedMax, widenedMax };
             // Two triangles covering the bar quad.
             uint[] indices = new uint[] { 0, 1, 2, 1, 2, 3 };
 
