@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using OpenGLCanvasBase;
+using OpenGLCanvas3DProps.HUDs;
 
 namespace OpenGLCanvas3DProps.Components
 {
@@ -119,9 +120,9 @@ namespace OpenGLCanvas3DProps.Components
 
         protected override void DoRender(GLRenderingService3D renderService)
         {
-            // Each bound is widened by 0.0001, so values equal to MinValue or MaxValue fall inside
-            // the scale. Even with MinValue == MaxValue, the range stays 0.0002 wide.
-            renderService.SetColorScaleMinMax(MinValue - 0.0001f, MaxValue + 0.0001f);
+            // Each bound is widened by MinMaxOffset, so values equal to MinValue or MaxValue fall
+            // inside the scale. Even with MinValue == MaxValue, the range stays 0.0002 wide.
+            renderService.SetColorScaleMinMax(MinValue - ColorScaleHud.MinMaxOffset, MaxValue + ColorScaleHud.MinMaxOffset);
             // This must run before drawing, because the sort depends on the current view
             // transform.
             PreProcessIndicesIfNeeded(renderService);
