@@ -311,7 +311,7 @@ namespace OpenGLCanvas3DProps.HUDs
             SizeF size = AbsoluteSize;
             SizeF scaleSize = new SizeF(size.Width - _backgroundSize.Width * 2, size.Height - _backgroundSize.Height * 2);
             SizeF halfScaleSize = new SizeF(scaleSize.Width / 2, scaleSize.Height / 2);
-            float oneLabelLength = scaleSize.Width / NumColors;
+            float oneColorLength = scaleSize.Width / NumColors;
 
             float baseX = Position.X - halfScaleSize.Width;
             float topPosY = Position.Y - halfScaleSize.Height - _backgroundSize.Height * 0.5f - 2.0f;
@@ -323,12 +323,12 @@ namespace OpenGLCanvas3DProps.HUDs
             // Positions alternate below and above the bar so neighbouring labels do not overlap.
             for (float i = 0; i <= NumColors + 0.5f; i += _labelStep)
             {
-                float distance = (float)Math.Round(i) * oneLabelLength;
+                float distance = (float)Math.Round(i) * oneColorLength;
                 float ratio = distance / scaleSize.Width;
                 float labelValue = MinValue * (1.0f - ratio) + MaxValue * ratio;
 
-                PointF3D leftBottomPos = new PointF3D(baseX + distance, bottomPosition ? bottomPosY : topPosY, 0);
-                RenderService.RenderText(leftBottomPos, LabelColor, DefaultFontType, labelValue.ToString("F3"), TextAnchorType.BottomCenter, false);
+                PointF3D labelPos = new PointF3D(baseX + distance, bottomPosition ? bottomPosY : topPosY, 0);
+                RenderService.RenderText(labelPos, LabelColor, DefaultFontType, labelValue.ToString("F3"), TextAnchorType.BottomCenter, false);
 
                 bottomPosition = !bottomPosition;
             }
