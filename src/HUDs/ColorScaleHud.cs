@@ -302,7 +302,7 @@ namespace OpenGLCanvas3DProps.HUDs
             uint[] indices = new uint[] { 0, 1, 2, 1, 2, 3 };
 
             RenderService.SetCurrentColorScale(ColorScaleTextureId, ColorScaleTextureWidth);
-            RenderService.SetColorScaleMinMax(MinValue - MinMaxOffset, MaxValue + MinMaxOffset);
+            RenderService.SetColorScaleMinMax(widenedMin, widenedMax);
             RenderService.RenderValuedTriangles(vertices, values, indices, true, false);
         }
 
